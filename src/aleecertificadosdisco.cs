@@ -154,6 +154,8 @@ namespace GeneXus.Programs
                AV25Posicion = (short)(StringUtil.StringSearch( AV20File.GetName(), ".", 1)-1);
                AV9ArchivoTXTError = StringUtil.Substring( AV20File.GetName(), 1, AV25Posicion);
                AV9ArchivoTXTError = StringUtil.Trim( AV8ImportarCertificadoDestinoError) + "\\" + StringUtil.Trim( AV9ArchivoTXTError) + "_Error.txt";
+               // The note holds the import's error text.
+               AV26XML = AV17ErrDesc1;
                new prcgrabararchivo(context ).execute(  AV9ArchivoTXTError,  AV26XML, out  AV17ErrDesc1, out  AV19ErrorBool1) ;
                AV20File.Delete();
             }
