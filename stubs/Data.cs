@@ -188,12 +188,10 @@ namespace GeneXus.Data.NTier
 
       public CursorDef( string name, string statement, GxErrorMask errorMask, object[] parameters )
       {
-         Name = name;
          Statement = statement;
          Parameters = parameters;
       }
 
-      public string Name { get; private set; }
       public string Statement { get; private set; }
       /// <summary>One entry a parameter, in the order of setParameters: { name, type, length, decimals }.</summary>
       public object[] Parameters { get; private set; }

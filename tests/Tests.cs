@@ -96,7 +96,7 @@ namespace Tests
          Assert.Equal(acme.Thumbprint, Import("acme.pfx", out error, out errorText));
          Assert.False(error, errorText);
          store.Open(OpenFlags.ReadOnly);
-         Assert.Equal(1, store.Certificates.Find(X509FindType.FindByThumbprint, acme.Thumbprint, false).Count);
+         Assert.Single(store.Certificates.Find(X509FindType.FindByThumbprint, acme.Thumbprint, false));
          store.Close();
          Assert.Equal(acme.Thumbprint, Sql("SELECT CertificadoThumbPrint FROM CertificadosElectronicos WHERE EmpresaId = 1 AND CertificadoActivo = 1 AND CertificadoSubject = 'ACME SA' AND CertificadoFechaFinReal = CertificadoFechaFin"));
          Assert.Equal(1L, Kind(1));
