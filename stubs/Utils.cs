@@ -144,7 +144,7 @@ namespace GeneXus.Utils
          this.basePath = basePath;
       }
 
-      public string Source { get; set; }
+      internal string Source { get; set; }
 
       public string GetName( )
       {
