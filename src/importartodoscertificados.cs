@@ -127,15 +127,19 @@ namespace GeneXus.Programs
             // throws and is caught below.
             store.Open(OpenFlags.ReadWrite);
             store.Add(x509);
-            store.Close();
          }
          catch (Exception ex)
          {
             Console.WriteLine("Prueba3");
-            // An install failure only sets the error. The details below are still read, and rows
-            // are still written for this certificate.
+            // A certificate that can't be installed is an error, and no row is written for it.
             AV19error = true;
             AV18FEError = ex.ToString();
+            cleanup();
+            return;
+         }
+         finally
+         {
+            store.Close();
          }
 
          // SimpleName gives the subject's common name, without the "CN=" prefix.
