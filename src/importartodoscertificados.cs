@@ -153,9 +153,16 @@ namespace GeneXus.Programs
          Console.WriteLine(AV24SplotCertificadoSubject);
          Console.WriteLine(AV18FEError);
          // Splits the subject on the literal marker. For "CN=X, SERIALNUMBER=RUC123456789012, O=Y"
-         // the pieces are "CN=X, " and "123456789012, O=Y". The subject must contain the marker
-         // for the second piece to exist.
+         // the pieces are "CN=X, " and "123456789012, O=Y". A subject without the marker has no
+         // second piece, and the certificate is an error.
          AV21SerialNumberSplit = GxRegex.Split(AV24SplotCertificadoSubject,"SERIALNUMBER=RUC");
+         if ( AV21SerialNumberSplit.Count < 2 )
+         {
+            AV19error = true;
+            AV18FEError = "El certificado no tiene RUC";
+            cleanup();
+            return;
+         }
          Console.WriteLine(AV21SerialNumberSplit.ToJSonString(false));
          Console.WriteLine(AV22StrEmpresaRUC);
          // Takes the second piece (collections are 1-based) and keeps the text before its first

@@ -63,6 +63,7 @@ namespace GeneXus.Utils
 
    public interface IGxCollection
    {
+      int Count { get; }
       string GetString( int index );
       string ToJSonString( bool includeState );
    }
