@@ -149,13 +149,13 @@ namespace GeneXus.Programs
          AV11CertificadoFechaFin = x509.NotAfter;
          AV16CertificadoThumbPrint = x509.Thumbprint;
          AV12CertificadoSerialNumber = x509.SerialNumber;
-         AV24SplotCertificadoSubject = x509.Subject;
-         Console.WriteLine(AV24SplotCertificadoSubject);
+         AV24SplitCertificadoSubject = x509.Subject;
+         Console.WriteLine(AV24SplitCertificadoSubject);
          Console.WriteLine(AV18FEError);
          // Splits the subject on the literal marker. For "CN=X, SERIALNUMBER=RUC123456789012, O=Y"
          // the pieces are "CN=X, " and "123456789012, O=Y". A subject without the marker has no
          // second piece, and the certificate is an error.
-         AV21SerialNumberSplit = GxRegex.Split(AV24SplotCertificadoSubject,"SERIALNUMBER=RUC");
+         AV21SerialNumberSplit = GxRegex.Split(AV24SplitCertificadoSubject,"SERIALNUMBER=RUC");
          if ( AV21SerialNumberSplit.Count < 2 )
          {
             AV19error = true;
@@ -316,7 +316,7 @@ namespace GeneXus.Programs
          AV10CertificadoFechaInicio = DateTime.MinValue;
          AV11CertificadoFechaFin = DateTime.MinValue;
          AV12CertificadoSerialNumber = "";
-         AV24SplotCertificadoSubject = "";
+         AV24SplitCertificadoSubject = "";
          AV21SerialNumberSplit = new GxSimpleCollection();
          AV22StrEmpresaRUC = "";
          scmdbuf = "";
@@ -378,7 +378,7 @@ namespace GeneXus.Programs
       private string AV8CertificadoSubject ;
       private string AV9CertificadoEmisor ;
       private string AV12CertificadoSerialNumber ;
-      private string AV24SplotCertificadoSubject ;
+      private string AV24SplitCertificadoSubject ;
       private string A354CertificadoThumbPrint ;
       private string A345CertificadoSubject ;
       private string A350CertificadoEmisor ;

@@ -96,11 +96,11 @@ namespace GeneXus.Programs
       void executePrivate( )
       {
          // UTF-8 without a byte-order mark, so the file starts directly with the text.
-         System.Text.UTF8Encoding utf8EncondigNoBOM = new System.Text.UTF8Encoding(false);
+         System.Text.UTF8Encoding utf8EncodingNoBOM = new System.Text.UTF8Encoding(false);
          // False overwrites a file of the same name instead of appending to it.
          bool append = false;
          // Failures to open or write the file surface as exceptions from execute.
-         System.IO.StreamWriter sw = new System.IO.StreamWriter(AV10filename, append, utf8EncondigNoBOM);
+         System.IO.StreamWriter sw = new System.IO.StreamWriter(AV10filename, append, utf8EncodingNoBOM);
          sw.Write(AV11xml);
          sw.Close();
          cleanup();
