@@ -121,13 +121,13 @@ namespace GeneXus.Programs
          new prcgetparm(context ).execute(  "ImportarCertificadoDestinoOK", out  GXt_char1) ;
          AV23ImportarCertificadoDestinoOK = GXt_char1;
          AV14directory.Source = AV24ImportarCertificadoOrigen;
-         AV32GXV2 = 1;
+         AV32FileIndex = 1;
          // The file list is taken once, so files arriving during the run wait for the next run.
          // Items are indexed from 1 to ItemCount.
-         AV31GXV1 = AV14directory.GetFiles("*.pfx");
-         while ( AV32GXV2 <= AV31GXV1.ItemCount )
+         AV31Files = AV14directory.GetFiles("*.pfx");
+         while ( AV32FileIndex <= AV31Files.ItemCount )
          {
-            AV20File = AV31GXV1.Item(AV32GXV2);
+            AV20File = AV31Files.Item(AV32FileIndex);
             System.Console.WriteLine("&File:"+AV20File.GetName());
             System.Console.WriteLine("&File.GetAbsoluteName:"+AV20File.GetAbsoluteName());
             AV21filename = AV20File.GetAbsoluteName();
@@ -159,7 +159,7 @@ namespace GeneXus.Programs
                new prcgrabararchivo(context ).execute(  AV9ArchivoTXTError,  AV26XML, out  AV17ErrDesc1, out  AV19ErrorBool1) ;
                AV20File.Delete();
             }
-            AV32GXV2 = (int)(AV32GXV2+1);
+            AV32FileIndex = (int)(AV32FileIndex+1);
          }
          cleanup();
       }
@@ -185,7 +185,7 @@ namespace GeneXus.Programs
          AV23ImportarCertificadoDestinoOK = "";
          GXt_char1 = "";
          AV14directory = new GxDirectory(context.GetPhysicalPath());
-         AV31GXV1 = new GxFileCollection();
+         AV31Files = new GxFileCollection();
          AV20File = new GxFile(context.GetPhysicalPath());
          AV21filename = "";
          AV17ErrDesc1 = "";
@@ -199,7 +199,7 @@ namespace GeneXus.Programs
       }
 
       private short AV25Posicion ;
-      private int AV32GXV2 ;
+      private int AV32FileIndex ;
       private string GXt_char1 ;
       private bool AV18ErrorBool ;
       private bool AV19ErrorBool1 ;
@@ -216,7 +216,7 @@ namespace GeneXus.Programs
       private string AV9ArchivoTXTError ;
       private GxFile AV20File ;
       private GxDirectory AV14directory ;
-      private GxFileCollection AV31GXV1 ;
+      private GxFileCollection AV31Files ;
    }
 
 }

@@ -190,7 +190,7 @@ namespace GeneXus.Programs
                   AV17empresaID = A1EmpresaId;
                   AV23CertificadoEmpresa = 2;
                   /* Execute user subroutine: 'ACTUALIZARCERTIFICADOEMPRESA' */
-                  S1171 ();
+                  ActualizarCertificadoEmpresa ();
                   if ( returnInSub )
                   {
                      pr_default.close(0);
@@ -203,18 +203,18 @@ namespace GeneXus.Programs
             }
             else
             {
-               AV28GXLvl55 = 0;
+               AV28EmpresaFound = 0;
                /* Using cursor P00B73 */
                pr_default.execute(1, new Object[] {AV20EmpresaRUC});
                while ( (pr_default.getStatus(1) != 101) )
                {
                   A169EmpresaRUC = P00B73_A169EmpresaRUC[0];
                   A1EmpresaId = P00B73_A1EmpresaId[0];
-                  AV28GXLvl55 = 1;
+                  AV28EmpresaFound = 1;
                   AV23CertificadoEmpresa = 1;
                   AV17empresaID = A1EmpresaId;
                   /* Execute user subroutine: 'ACTUALIZARCERTIFICADOEMPRESA' */
-                  S1171 ();
+                  ActualizarCertificadoEmpresa ();
                   if ( returnInSub )
                   {
                      pr_default.close(1);
@@ -224,7 +224,7 @@ namespace GeneXus.Programs
                   pr_default.readNext(1);
                }
                pr_default.close(1);
-               if ( AV28GXLvl55 == 0 )
+               if ( AV28EmpresaFound == 0 )
                {
                   AV19error = true;
                   // Str pads the number to 12 positions with no decimals.
@@ -245,7 +245,7 @@ namespace GeneXus.Programs
       /// CertificadoEmpresa to 0 on rows of the same kind that belong to other companies and other
       /// thumbprints. Runs once per matched company.
       /// </summary>
-      protected void S1171( )
+      protected void ActualizarCertificadoEmpresa( )
       {
          /* 'ACTUALIZARCERTIFICADOEMPRESA' Routine */
          A1EmpresaId = AV17empresaID;
@@ -351,7 +351,7 @@ namespace GeneXus.Programs
       }
 
       private short AV23CertificadoEmpresa ;
-      private short AV28GXLvl55 ;
+      private short AV28EmpresaFound ;
       private short A488CertificadoEmpresa ;
       private short A348CertificadoActivo ;
       private int GX_INS57 ;

@@ -92,7 +92,7 @@ namespace GeneXus.Programs
       void executePrivate( )
       {
          // Stays 0 when the cursor returns no row, which selects the empty-string fallback below.
-         AV12GXLvl1 = 0;
+         AV12ParametroFound = 0;
          /* Using cursor P000G2 */
          pr_default.execute(0, new Object[] {AV8parametroCode});
          // Status 101 marks end of data. The break keeps only the first row, so a code stored
@@ -101,13 +101,13 @@ namespace GeneXus.Programs
          {
             A162ParametroCode = P000G2_A162ParametroCode[0];
             A163ParametroValor = P000G2_A163ParametroValor[0];
-            AV12GXLvl1 = 1;
+            AV12ParametroFound = 1;
             AV9ParametroValor = A163ParametroValor;
             /* Exiting from a For First loop. */
             if (true) break;
          }
          pr_default.close(0);
-         if ( AV12GXLvl1 == 0 )
+         if ( AV12ParametroFound == 0 )
          {
             AV9ParametroValor = "";
          }
@@ -151,7 +151,7 @@ namespace GeneXus.Programs
          context.Gx_err = 0;
       }
 
-      private short AV12GXLvl1 ;
+      private short AV12ParametroFound ;
       private string scmdbuf ;
       private string AV8parametroCode ;
       private string AV9ParametroValor ;
