@@ -136,18 +136,18 @@ namespace GeneXus.Programs
             // sends the file to the error folder.
             if ( ! ( AV18ErrorBool || String.IsNullOrEmpty(StringUtil.RTrim( AV28CertificadoThumbPrint)) ) )
             {
-               AV11ArchivoXMLOK = StringUtil.Trim( AV23ImportarCertificadoDestinoOK) + "\\" + AV20File.GetName();
+               AV11ArchivoPFXOK = StringUtil.Trim( AV23ImportarCertificadoDestinoOK) + "\\" + AV20File.GetName();
                // Copy followed by Delete acts as a move. The delete only runs after the copy
                // returns, so the file is never removed before it has been copied.
-               AV20File.Copy(AV11ArchivoXMLOK);
+               AV20File.Copy(AV11ArchivoPFXOK);
                AV20File.Delete();
             }
             else
             {
                // The .pfx keeps its own name in the error folder. A note file is written next to
                // it.
-               AV10ArchivoXMLError = StringUtil.Trim( AV8ImportarCertificadoDestinoError) + "\\" + AV20File.GetName();
-               AV20File.Copy(AV10ArchivoXMLError);
+               AV10ArchivoPFXError = StringUtil.Trim( AV8ImportarCertificadoDestinoError) + "\\" + AV20File.GetName();
+               AV20File.Copy(AV10ArchivoPFXError);
                // Takes the length of the name before the first dot. For "acme.pfx" the dot is at
                // 5, the length is 4, the base is "acme" and the note is "acme_Error.txt". For
                // "a.b.pfx" the note is "a_Error.txt".
@@ -190,8 +190,8 @@ namespace GeneXus.Programs
          AV21filename = "";
          AV17ErrDesc1 = "";
          AV28CertificadoThumbPrint = "";
-         AV11ArchivoXMLOK = "";
-         AV10ArchivoXMLError = "";
+         AV11ArchivoPFXOK = "";
+         AV10ArchivoPFXError = "";
          AV9ArchivoTXTError = "";
          AV26XML = "";
          /* GeneXus formulas. */
@@ -211,8 +211,8 @@ namespace GeneXus.Programs
       private string AV21filename ;
       private string AV17ErrDesc1 ;
       private string AV28CertificadoThumbPrint ;
-      private string AV11ArchivoXMLOK ;
-      private string AV10ArchivoXMLError ;
+      private string AV11ArchivoPFXOK ;
+      private string AV10ArchivoPFXError ;
       private string AV9ArchivoTXTError ;
       private GxFile AV20File ;
       private GxDirectory AV14directory ;
