@@ -159,7 +159,7 @@ namespace GeneXus.Programs
                new prcgrabararchivo(context ).execute(  AV9ArchivoTXTError,  AV26XML, out  AV17ErrDesc1, out  AV19ErrorBool1) ;
                AV20File.Delete();
             }
-            AV32FileIndex = (int)(AV32FileIndex+1);
+            AV32FileIndex = AV32FileIndex+1;
          }
          cleanup();
       }

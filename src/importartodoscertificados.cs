@@ -167,11 +167,11 @@ namespace GeneXus.Programs
          Console.WriteLine(AV22StrEmpresaRUC);
          // Takes the second piece (collections are 1-based) and keeps the text before its first
          // comma, which gives "123456789012" in the example above.
-         AV22StrEmpresaRUC = GxRegex.Split( ((string)AV21SerialNumberSplit.GetString(2)),",").GetString(1);
+         AV22StrEmpresaRUC = GxRegex.Split( AV21SerialNumberSplit.GetString(2),",").GetString(1);
          Console.WriteLine(AV22StrEmpresaRUC);
          // Parses with "." as the decimal separator, and the cast to long drops any fraction.
          AV20EmpresaRUC = (long)(NumberUtil.Val(AV22StrEmpresaRUC, "."));
-         Console.WriteLine(StringUtil.Str( (decimal)(AV20EmpresaRUC), 12, 0));
+         Console.WriteLine(StringUtil.Str( AV20EmpresaRUC, 12, 0));
          // A blank thumbprint is treated as an unreadable certificate, and no company lookup is
          // made.
          if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV16CertificadoThumbPrint)) )
@@ -228,7 +228,7 @@ namespace GeneXus.Programs
                {
                   AV19error = true;
                   // Str pads the number to 12 positions with no decimals.
-                  AV18FEError = "Emprea no existe - RUT : " + StringUtil.Str( (decimal)(AV20EmpresaRUC), 12, 0);
+                  AV18FEError = "Emprea no existe - RUT : " + StringUtil.Str( AV20EmpresaRUC, 12, 0);
                }
             }
          }
@@ -277,7 +277,7 @@ namespace GeneXus.Programs
          if ( (pr_default.getStatus(2) == 1) )
          {
             context.Gx_err = 1;
-            Gx_emsg = (string)(context.GetMessage( "GXM_noupdate", ""));
+            Gx_emsg = context.GetMessage( "GXM_noupdate", "");
          }
          else
          {
@@ -327,9 +327,9 @@ namespace GeneXus.Programs
          A354CertificadoThumbPrint = "";
          A345CertificadoSubject = "";
          A350CertificadoEmisor = "";
-         A346CertificadoFechaInicio = (DateTime)(DateTime.MinValue);
-         A347CertificadoFechaFin = (DateTime)(DateTime.MinValue);
-         A491CertificadoFechaFinReal = (DateTime)(DateTime.MinValue);
+         A346CertificadoFechaInicio = DateTime.MinValue;
+         A347CertificadoFechaFin = DateTime.MinValue;
+         A491CertificadoFechaFinReal = DateTime.MinValue;
          A351CertificadoSerialNumber = "";
          Gx_emsg = "";
          pr_default = new DataStoreProvider(context, new importartodoscertificados__default(),
