@@ -111,15 +111,9 @@ namespace GeneXus.Programs
       {
          // Each folder comes from the Parametros table, and a missing setting comes back as an
          // empty string.
-         GXt_char1 = AV24ImportarCertificadoOrigen;
-         new prcgetparm(context ).execute(  "ImportarCertificadoOrigen", out  GXt_char1) ;
-         AV24ImportarCertificadoOrigen = GXt_char1;
-         GXt_char1 = AV8ImportarCertificadoDestinoError;
-         new prcgetparm(context ).execute(  "ImportarCertificadoDestinoError", out  GXt_char1) ;
-         AV8ImportarCertificadoDestinoError = GXt_char1;
-         GXt_char1 = AV23ImportarCertificadoDestinoOK;
-         new prcgetparm(context ).execute(  "ImportarCertificadoDestinoOK", out  GXt_char1) ;
-         AV23ImportarCertificadoDestinoOK = GXt_char1;
+         new prcgetparm(context ).execute(  "ImportarCertificadoOrigen", out  AV24ImportarCertificadoOrigen) ;
+         new prcgetparm(context ).execute(  "ImportarCertificadoDestinoError", out  AV8ImportarCertificadoDestinoError) ;
+         new prcgetparm(context ).execute(  "ImportarCertificadoDestinoOK", out  AV23ImportarCertificadoDestinoOK) ;
          AV14directory.Source = AV24ImportarCertificadoOrigen;
          AV32FileIndex = 1;
          // The file list is taken once, so files arriving during the run wait for the next run.
@@ -183,7 +177,6 @@ namespace GeneXus.Programs
          AV24ImportarCertificadoOrigen = "";
          AV8ImportarCertificadoDestinoError = "";
          AV23ImportarCertificadoDestinoOK = "";
-         GXt_char1 = "";
          AV14directory = new GxDirectory(context.GetPhysicalPath());
          AV31Files = new GxFileCollection();
          AV20File = new GxFile(context.GetPhysicalPath());
@@ -200,7 +193,6 @@ namespace GeneXus.Programs
 
       private short AV25Posicion ;
       private int AV32FileIndex ;
-      private string GXt_char1 ;
       private bool AV18ErrorBool ;
       private bool AV19ErrorBool1 ;
       private string AV26XML ;
