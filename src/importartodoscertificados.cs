@@ -319,7 +319,6 @@ namespace GeneXus.Programs
          AV24SplitCertificadoSubject = "";
          AV21SerialNumberSplit = new GxSimpleCollection();
          AV22StrEmpresaRUC = "";
-         scmdbuf = "";
          P00B72_A169EmpresaRUC = new long[1] ;
          P00B72_A1EmpresaId = new long[1] ;
          P00B73_A169EmpresaRUC = new long[1] ;
@@ -354,13 +353,11 @@ namespace GeneXus.Programs
       private short AV28EmpresaFound ;
       private short A488CertificadoEmpresa ;
       private short A348CertificadoActivo ;
-      private int GX_INS57 ;
       private long AV20EmpresaRUC ;
       private long A169EmpresaRUC ;
       private long A1EmpresaId ;
       private long AV17empresaID ;
       private string AV22StrEmpresaRUC ;
-      private string scmdbuf ;
       private string Gx_emsg ;
       private DateTime AV10CertificadoFechaInicio ;
       private DateTime AV11CertificadoFechaFin ;
@@ -390,8 +387,6 @@ namespace GeneXus.Programs
       private long[] P00B72_A1EmpresaId ;
       private long[] P00B73_A169EmpresaRUC ;
       private long[] P00B73_A1EmpresaId ;
-      private bool aP2_error ;
-      private string aP3_FEError ;
       private string aP4_CertificadoThumbPrint ;
       [ObjectCollection(ItemType=typeof( string ))]
       private IGxCollection AV21SerialNumberSplit ;

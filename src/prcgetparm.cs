@@ -136,7 +136,6 @@ namespace GeneXus.Programs
       /// </summary>
       public override void initialize( )
       {
-         scmdbuf = "";
          P000G2_A162ParametroCode = new string[] {""} ;
          P000G2_A163ParametroValor = new string[] {""} ;
          A162ParametroCode = "";
@@ -152,7 +151,6 @@ namespace GeneXus.Programs
       }
 
       private short AV12ParametroFound ;
-      private string scmdbuf ;
       private string AV8parametroCode ;
       private string AV9ParametroValor ;
       private string A162ParametroCode ;

@@ -131,7 +131,6 @@ namespace GeneXus.Programs
       private string AV11xml ;
       private string AV10filename ;
       private string AV9ErrorDescripcion ;
-      private string aP2_ErrorDescripcion ;
       private bool aP3_Error ;
    }
 
