@@ -104,7 +104,7 @@ namespace GeneXus.Programs
             AV12ParametroFound = 1;
             AV9ParametroValor = A163ParametroValor;
             /* Exiting from a For First loop. */
-            if (true) break;
+            break;
          }
          pr_default.close(0);
          if ( AV12ParametroFound == 0 )
