@@ -148,7 +148,7 @@ namespace Tests
       {
          string[] folders = { Path.Combine(folder, "in"), Path.Combine(folder, "ok"), Path.Combine(folder, "error") };
          string[] codes = { "ImportarCertificadoOrigen", "ImportarCertificadoDestinoOK", "ImportarCertificadoDestinoError" };
-         for ( int i = 0; i < 3; i++ )
+         for ( int i = 0; i < folders.Length; i++ )
          {
             Directory.CreateDirectory(folders[i]);
             Sql("INSERT INTO Parametros VALUES (@p0, @p1)", codes[i], folders[i]);
